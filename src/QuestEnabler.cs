@@ -37,7 +37,7 @@ public class QuestEnabler : MonoBehaviour
         // The quest offered is the quest name in the interaction's final step.
         QuestToGive = ii.CurrentSteps[ii.CurrentSteps.Length - 1].QuestName;
 
-        if (RequiredQuest != QuestHandler.QuestNames.Null)
+        if (RequiredQuest != QuestHandler.QuestNames.None)
         {
             var q = QuestHandler.Instance.GetCurrentQuest(RequiredQuest);
             // The giver is only enabled once the required quest is saved as finished and its own
