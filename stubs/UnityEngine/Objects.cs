@@ -59,7 +59,7 @@ namespace UnityEngine
             root.gameObject.keep = true;
         }
 
-        /// <summary>The first enabled component of type T on an active object.</summary>
+        /// <summary>The first component of type T on an active object (as in Unity, a disabled script counts).</summary>
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (GameObject go in PlayerLoop.Objects.ToArray())
@@ -70,7 +70,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components)
                 {
-                    if (c is T t && !(c is Behaviour b && !b.enabled))
+                    if (c is T t && !c.destroyed)
                     {
                         return t;
                     }
@@ -140,6 +140,19 @@ namespace UnityEngine
                 }
             }
             return default;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            var found = new List<T>();
+            foreach (Component c in components)
+            {
+                if (c is T t && !c.destroyed)
+                {
+                    found.Add(t);
+                }
+            }
+            return found.ToArray();
         }
 
         public bool CompareTag(string t) => tag == t;

@@ -42,6 +42,9 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
 
+        /// <summary>Host: every object of the loaded scenes, inactive ones too, in creation order.</summary>
+        public static IEnumerable<GameObject> AllObjects => Objects.ToList();
+
         /// <summary>Runs frames for this many seconds of game time.</summary>
         public static void Run(float seconds)
         {
