@@ -288,6 +288,11 @@ public static class Scenes
         crate.AddComponent<Rigidbody>();
         crate.AddComponent<BoxCollider>().size = Vector3.one * 0.6f;
 
+        GameObject slope = Make("Slope", home.transform, new Vector3(20, 2, -20));
+        slope.transform.eulerAngles = new Vector3(50, 0, 0);
+        slope.AddComponent<BoxCollider>().size = new Vector3(6, 1, 10);
+        Make("SlopeTop", home.transform, new Vector3(20, 4, -20));
+
         // Village tour for a new player: nine stops, the messages come at stops 2, 4, 6 and 8.
         tutorial.CameraStartAnimation = new Transform[9];
         for (int i = 0; i < 9; i++)

@@ -267,21 +267,27 @@ namespace UnityEngine
                     {
                         body.position += Vector3.up * (depth - ground.distance);
                     }
-                    if (body.velocity.y < 0f)
+                    Vector3 n = ground.normal;
+                    if (Vector3.Dot(body.velocity, n) < 0f)
                     {
-                        body.velocity.y = 0f;
+                        body.velocity -= n * Vector3.Dot(body.velocity, n);
                     }
+                    // Coulomb friction: moving bodies slow down, and a body rests on a slope only
+                    // while its friction holds it (without friction every slope slides).
                     float friction = own.material != null ? own.material.dynamicFriction : 0.6f;
-                    if (friction > 0f)
+                    float press = Math.Abs(Vector3.Dot(gravity, n)) * friction;
+                    Vector3 downhill = gravity - n * Vector3.Dot(gravity, n);
+                    Vector3 along = body.velocity - n * Vector3.Dot(body.velocity, n);
+                    Vector3 next = along + downhill * dt;
+                    if (along.magnitude > 1e-3f)
                     {
-                        float keep = Math.Max(0f, 1f - friction * 10f * dt);
-                        body.velocity = new Vector3(body.velocity.x * keep, body.velocity.y, body.velocity.z * keep);
+                        next -= along.normalized * Math.Min(press * dt, next.magnitude);
                     }
                     else
                     {
-                        // Without friction the body slides down the slope it stands on.
-                        body.velocity += (gravity - ground.normal * Vector3.Dot(gravity, ground.normal)) * dt;
+                        next = downhill.magnitude > press ? downhill.normalized * (downhill.magnitude - press) * dt : Vector3.zero;
                     }
+                    body.velocity += next - along;
                     if (before != ground.collider)
                     {
                         var hit = new Collision { relativeVelocity = v, collider = ground.collider };
