@@ -73,6 +73,7 @@ public static class Scenes
         cameraMovement.Target = player.transform;
         cameraMovement.Height = 3f;
         cameraMovement.Distance = 6f;
+        cameraMovement.MinDistance = 5f;
         cameraMovement.LookAtOffSet = new Vector3(0, 1, 0);
         CameraEffects effects = rig.AddComponent<CameraEffects>();
         effects.UnderwaterFogColor = new Color(0.1f, 0.3f, 0.5f);
