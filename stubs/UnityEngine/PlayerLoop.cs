@@ -451,9 +451,19 @@ namespace UnityEngine.SceneManagement
         }
 
         /// <summary>Loads at the end of the frame.</summary>
-        public static void LoadScene(int sceneBuildIndex) => pending = scenes.First(s => s.index == sceneBuildIndex).build;
+        public static void LoadScene(int sceneBuildIndex) => Request(scenes.FindIndex(s => s.index == sceneBuildIndex), sceneBuildIndex.ToString());
 
-        public static void LoadScene(string sceneName) => pending = scenes.First(s => s.name == sceneName).build;
+        public static void LoadScene(string sceneName) => Request(scenes.FindIndex(s => s.name == sceneName), sceneName);
+
+        static void Request(int found, string scene)
+        {
+            if (found < 0)
+            {
+                Debug.LogError("Scene '" + scene + "' couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
+            pending = scenes[found].build;
+        }
 
         internal static void LoadPending()
         {
