@@ -272,22 +272,12 @@ namespace UnityEngine
                     {
                         body.velocity -= n * Vector3.Dot(body.velocity, n);
                     }
-                    // Coulomb friction: moving bodies slow down, and a body rests on a slope only
-                    // while its friction holds it (without friction every slope slides).
+                    // Coulomb friction on what gravity left along the ground: moving bodies slow
+                    // down, and a body stays on a slope only while its friction holds it.
                     float friction = own.material != null ? own.material.dynamicFriction : 0.6f;
-                    float press = Math.Abs(Vector3.Dot(gravity, n)) * friction;
-                    Vector3 downhill = gravity - n * Vector3.Dot(gravity, n);
+                    float slow = Math.Abs(Vector3.Dot(gravity, n)) * friction * dt;
                     Vector3 along = body.velocity - n * Vector3.Dot(body.velocity, n);
-                    Vector3 next = along + downhill * dt;
-                    if (along.magnitude > 1e-3f)
-                    {
-                        next -= along.normalized * Math.Min(press * dt, next.magnitude);
-                    }
-                    else
-                    {
-                        next = downhill.magnitude > press ? downhill.normalized * (downhill.magnitude - press) * dt : Vector3.zero;
-                    }
-                    body.velocity += next - along;
+                    body.velocity -= along.magnitude > slow ? along.normalized * slow : along;
                     if (before != ground.collider)
                     {
                         var hit = new Collision { relativeVelocity = v, collider = ground.collider };
