@@ -160,8 +160,13 @@ namespace UnityEngine
 
         public void MovePosition(Vector3 position) => transform.position = position;
 
+        /// <summary>A kinematic body takes no force.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
+            if (isKinematic)
+            {
+                return;
+            }
             switch (mode)
             {
                 case ForceMode.VelocityChange: velocity += force; break;
