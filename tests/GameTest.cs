@@ -22,14 +22,14 @@ public abstract class GameTest
         Scenes.Register();
     }
 
-    /// <summary>Loads scene 1 "Game" and runs its first frame.</summary>
+    /// <summary>Loads scene 1 "Game" and lets its start-up run (0.2 s) with the sticks let go.</summary>
     protected static void LoadGame()
     {
         SceneManager.LoadScene(1);
         PlayerLoop.Step();
         Do("stick 0 0");
         Do("swim 0");
-        PlayerLoop.Step();
+        Do("wait 0.2");
     }
 
     /// <summary>Loads the game, presses start and waits until the fade is over.</summary>
