@@ -616,6 +616,7 @@ public static class Scenes
         page.QuestImage = Make("Page_" + quest + "_Image", go.transform, Vector3.zero).AddComponent<RawImage>();
         page.QuestLocked = Make("Page_" + quest + "_Locked", go.transform, Vector3.zero);
         page.QuestFinished = Make("Page_" + quest + "_Finished", go.transform, Vector3.zero);
+        page.QuestFinished.SetActive(false);
         page.Page_QuestTitle = Label("Page_" + quest + "_Title", go.transform);
         page.Page_CoinText = Label("Page_" + quest + "_Coins", go.transform);
         page.Page_QuestRewardText = Label("Page_" + quest + "_Rewards", go.transform);
