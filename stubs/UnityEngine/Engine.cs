@@ -320,7 +320,6 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         volatile bool done;
 
-        public string url { get; }
         public string text { get; private set; }
         public string error { get; private set; }
         public bool isDone => done;
@@ -328,7 +327,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             Task.Run(async () =>
             {
                 try

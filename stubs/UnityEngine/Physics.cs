@@ -141,7 +141,6 @@ namespace UnityEngine
         public Vector3 relativeVelocity;
         public Collider collider;
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public class Rigidbody : Component
