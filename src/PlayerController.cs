@@ -448,6 +448,7 @@ public class PlayerController : MonoBehaviour
                 AudioManager.Instance.Play_Ambience(AudioManager.Ambiences.Forest);
                 CanAirJump = true;
                 AirJumpTimer = 0;
+                AirJumpReady = false;
                 // Any ground contact restores the grippy material; the else branch switches to the
                 // sliding material in the air so the player does not stick to walls.
                 if (MainCollider.material != PM_Movement)

@@ -273,6 +273,20 @@ public class MovementTests : GameTest
         Do("press Player Jump");
         Assert.Equal(3, Jumps());
         Assert.Equal(jumpSpeed, Player.Rb.velocity.y, 3);
+
+        // That jump lands with its air jump unused; it does not carry over to the next jump.
+        Do("wait 0.7");
+        Assert.True(Player.AirJumpReady);
+        Until(() => Player.JumpReady, 3f);
+        Do("press Player Jump");
+        Assert.Equal(4, Jumps());
+        Do("wait 0.1");
+        Do("press Player Jump");
+        Assert.Equal(4, Jumps());
+        Do("wait 0.5");
+        Do("press Player Jump");
+        Assert.Equal(5, Jumps());
+        Assert.Equal(jumpSpeed, Player.Rb.velocity.y, 3);
     }
 
     [Fact]
