@@ -237,8 +237,9 @@ public static class Scenes
         quests.Quests = new[] { tutorialQuest, boars, flowers };
         quests.QuestOrder = new[] { QuestHandler.QuestNames.TheBoars, QuestHandler.QuestNames.Flowers };
 
-        // The courier that brings the next quest to the player in town.
-        GameObject courier = Make("Courier", null, new Vector3(0, 1, -20));
+        // The courier that brings the next quest to the player in town; ActivateHomeArea switches it on.
+        GameObject courier = Make("Courier", home.transform, new Vector3(0, 1, -20));
+        courier.SetActive(false);
         courier.AddComponent<Rigidbody>().isKinematic = true;
         courier.AddComponent<CapsuleCollider>();
         courier.AddComponent<Animator>();

@@ -195,8 +195,8 @@ public class DialogHandler : MonoBehaviour
             UIHandler.Instance.HideUI(UIHandler.Instance.UI_QuestFinishedMenu);
 
 
-            // Set before the coroutine starts, because Teleport_IE reads YesVariable as its
-            // destination after its waits.
+            // Set before the coroutine starts, because Teleport_IE takes YesVariable as its
+            // destination when it starts.
             YesVariable = QuestHandler.Instance.TownSpawn;
             StartCoroutine(Teleport_IE(true));
 
@@ -271,6 +271,8 @@ public class DialogHandler : MonoBehaviour
     /// </summary>
     IEnumerator Teleport_IE(bool NewArea, bool ToQuestArea = false)
     {
+        // Taken now, as a dialog opened during the waits sets YesVariable anew.
+        Transform destination = (Transform)YesVariable;
         ParticleHandler.Instance.SpawnParticles(ParticleHandler.PS.Teleport, PlayerController.Instance.LowestPoint.position);
         if (PlayerController.Instance.Rb.isKinematic == false)
         {
@@ -300,11 +302,11 @@ public class DialogHandler : MonoBehaviour
             }
         }
 
-        // Throws if YesVariable is not a Transform; null leaves the player where they stand.
-        if ((Transform)YesVariable != null)
+        // A null destination leaves the player where they stand.
+        if (destination != null)
         {
-            PlayerController.Instance.Tr.position = ((Transform) YesVariable).position;
-            PlayerController.Instance.Tr.eulerAngles = ((Transform) YesVariable).eulerAngles;
+            PlayerController.Instance.Tr.position = destination.position;
+            PlayerController.Instance.Tr.eulerAngles = destination.eulerAngles;
             PlayerController.Instance.ResetPlayer();
 
         }

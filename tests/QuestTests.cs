@@ -66,7 +66,7 @@ public class QuestTests : GameTest
     {
         StartGame();
         Do("press Dialog TappedDialogMenu");
-        Vector3 home = Object("Chicken1").transform.position;
+        Vector3 home = new Vector3(186, 0.3f, -4); // where the scene sets it
         Do("wait 1");
         Assert.True(From("Chicken1", home) > 0.5f);
         Do("walk Chicken1");
@@ -74,8 +74,15 @@ public class QuestTests : GameTest
         Punch("Chicken1");
         Assert.False(Active("Chicken1"));
         Assert.True(Get<ParticleSystem>("PS_SmallPoof1").isPlaying);
-        Do("wait 5");
+        Do("wait 4.9");
+        for (int i = 0; i < 10 && !Active("Chicken1"); i++)
+        {
+            Do("wait 0.02");
+        }
+        // Back at its start, without the push of the punch that killed it.
         Assert.True(Active("Chicken1"));
+        Assert.True(From("Chicken1", home) < 0.1f);
+        Assert.True(Get<Rigidbody>("Chicken1").velocity.magnitude < 0.5f);
         Assert.Equal(2, Get<AiController>("Chicken1").Health);
 
         Reload(false);
@@ -239,8 +246,13 @@ public class QuestTests : GameTest
         Assert.Equal("QuestImage_TheBoars", Get<MeshRenderer>("Portal").material.GetTexture("_Diffuse").name);
         Assert.Equal(Color.gray, Get<MeshRenderer>("Farmer_QuestPointer").material.color);
 
+        // The courier comes up while the teleport runs; its offer does not stop the teleport.
         Do("wait 0.6");
         Do("walk Portal");
+        while (From("Courier", Player.transform.position) > 6f)
+        {
+            Do("wait 0.1");
+        }
         Do("press Dialog DialogYes");
         Do("wait 3.2");
         Assert.True(Active("Area_Boars"));
@@ -250,8 +262,13 @@ public class QuestTests : GameTest
         Assert.True(Active("Boar1"));
         Assert.False(Active("Reward_Boars"));
         Assert.Equal("0/2", Text("QuestObjectsLeft"));
+        Assert.Equal("Boars are eating my crops!\nThey found one of your feathers.", Text("DialogText"));
 
         Do("wait 2");
+        Assert.True(ScreenFader.Instance.FadingOutDone);
+        Do("press Dialog TappedDialogMenu");
+        Do("press Dialog DialogNo");
+        Assert.False(DialogHandler.Instance.DialogMenuActive);
         KillBoars();
         Assert.Equal("Quest", Text("DialogTitle"));
         Assert.Equal("You have finished the quest!\nGo collect your reward!", Text("DialogText"));
@@ -420,13 +437,6 @@ public class QuestTests : GameTest
     public void Rule_DialogActionsGetAStringATransformAndAQuestName()
     {
         StartInTown();
-        // The courier's offer comes first; the player turns it down.
-        for (int i = 0; i < 100 && !DialogHandler.Instance.DialogMenuActive; i++)
-        {
-            Do("wait 0.1");
-        }
-        Do("press Dialog TappedDialogMenu");
-        Do("press Dialog DialogNo");
 
         // Teleport takes the step's Transform.
         Talk("Ferry");

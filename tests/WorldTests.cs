@@ -99,7 +99,13 @@ public class WorldTests : GameTest
     [Fact]
     public void Job16_GiversFollowTheQuestOrderAndTheCourierBringsTheNextQuest()
     {
-        Saved(null, ("Feathers", 7));
+        // A new player in the tutorial: the courier stays in the village.
+        StartGame();
+        Do("wait 30");
+        Assert.False(Object("Courier").activeInHierarchy);
+        Assert.True(Near(Pos("Courier"), new Vector3(0, 1, -20)));
+
+        Reload(null, ("Feathers", 7));
         StartInTown();
         Assert.True(On("Farmer_QuestPointer"));
         Assert.False(On("Gardener_QuestPointer"));
@@ -111,14 +117,33 @@ public class WorldTests : GameTest
         Assert.Equal("TheBoars", PlayerPrefs.GetString("CurrentQuest"));
         Assert.Equal(Color.gray, Get<MeshRenderer>("Farmer_QuestPointer").material.color);
 
-        Reload(null, ("Quest_TheBoars_Finished", 1), ("Feathers", 8));
-        StartInTown();
+        // The boars chased off and the player home again: the courier walks up with the next quest.
+        ToQuestArea();
+        foreach (string boar in new[] { "Boar1", "Boar2" })
+        {
+            for (int i = 0; i < 6 && On(boar); i++)
+            {
+                Do("walk " + boar);
+                Do("press Player TryPunch");
+                Do("wait 0.4");
+            }
+        }
+        Assert.Equal(1, PlayerPrefs.GetInt("Quest_TheBoars_Finished"));
+        Close();
+        Do("wait 2");
+        Talk("ReturnStone_Boars");
+        Do("press Dialog DialogYes");
+        Do("wait 4");
         Assert.False(On("Farmer_QuestPointer"));
         Assert.True(On("Gardener_QuestPointer"));
-        Assert.Equal("You found all my feathers!\nNow I can fly again.", Show("BigBird", "Interaction.CurrentSteps.0.DialogText"));
-        Do("wait 5");
-        Assert.InRange(Vector3.Distance(Pos("Courier"), Pos("Player")), 1.5f, 2f);
+        Assert.True(Near(Pos("Courier"), new Vector3(0, 1, -20), 3f));
+        WaitFor(() => DialogHandler.Instance.DialogMenuActive, 8f);
+        Assert.InRange(Vector3.Distance(Pos("Courier"), Pos("Player")), 1.5f, 2.5f);
         Assert.Equal("Will you pick my flowers?", Text("DialogText"));
+
+        Reload(null, ("Quest_TheBoars_Finished", 1), ("Feathers", 8));
+        StartInTown();
+        Assert.Equal("You found all my feathers!\nNow I can fly again.", Show("BigBird", "Interaction.CurrentSteps.0.DialogText"));
     }
 
     [Fact]

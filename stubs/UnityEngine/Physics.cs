@@ -162,7 +162,7 @@ namespace UnityEngine
         /// <summary>A kinematic body takes no force.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic)
+            if (isKinematic || !gameObject.activeInHierarchy)
             {
                 return;
             }
