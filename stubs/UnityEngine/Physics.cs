@@ -159,7 +159,7 @@ namespace UnityEngine
 
         public void MovePosition(Vector3 position) => transform.position = position;
 
-        /// <summary>A kinematic body takes no force.</summary>
+        /// <summary>A kinematic body, or one whose object is switched off, takes no force.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic || !gameObject.activeInHierarchy)
