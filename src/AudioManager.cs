@@ -39,7 +39,7 @@ public class AudioManager : MonoBehaviour {
 	public float CombatMusic;
 
 	[HideInInspector]
-	public Music CurretnMusicType;
+	public Music CurretnMusicType = Music.None;
 
 	public enum Music
 	{

@@ -46,7 +46,7 @@ public class EnterTrigger : MonoBehaviour
             {
                 //Fixed issue where intro questcharacter, started dialog twice. Especially when you hold down arrow down + space
                 //Only start interaction if its the "Current Enterred Interaction"
-                if (DialogHandler.Instance.CurrentInteraction != null
+                if (DialogHandler.Instance.CurrentInteraction == StartInteractionOnEnter
                     && DialogHandler.Instance.CurrentInteraction.InteractionActive == false)
                 {
                     StartInteractionOnEnter.StartInteraction();

@@ -515,10 +515,10 @@ public class PlayerController : MonoBehaviour
                     var oldV = Rb.velocity.y;
                     Rb.velocity = Vector3.zero;
                     // Swim depth after entering depends on fall speed: oldV -3 sinks 1 unit,
-                    // anything faster than 6 is clamped to 1 unit below the entry point.
+                    // anything faster than 6 is clamped to 2 units below the entry point.
                     if (Mathf.Abs((oldV / 3)) > 2)
                     {
-                        SwimmingHeight = Rb.position.y - 1;
+                        SwimmingHeight = Rb.position.y - 2;
                     }
                     else
                     {
@@ -924,6 +924,7 @@ public class PlayerController : MonoBehaviour
         AirJumpReady = false;
         Sliding = false;
         Swimming = false;
+        DropCarriedObject();
         Carrying = false;
         CanMove = true;
         CanAirJump = false;

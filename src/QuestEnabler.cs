@@ -22,6 +22,11 @@ public class QuestEnabler : MonoBehaviour
     public IEnumerator Delay()
     {
         yield return new WaitForSeconds(0.1f);
+        //Get Target QuestName
+        var ii = GetComponent<Interaction>();
+        // The quest offered is the quest name in the interaction's final step.
+        QuestToGive = ii.CurrentSteps[ii.CurrentSteps.Length - 1].QuestName;
+
         var QuestIndex = QuestHandler.Instance.GetQuestIndex(QuestToGive);
         // Each quest giver waits a delay based on its quest index, 0.1 s per index, to stagger the
         // checks across givers.
@@ -31,11 +36,6 @@ public class QuestEnabler : MonoBehaviour
         QuestPointer.SetActive(false);
         QuestParticles.SetActive(false);
         SetQuestMarker();
-
-        //Get Target QuestName
-        var ii = GetComponent<Interaction>();
-        // The quest offered is the quest name in the interaction's final step.
-        QuestToGive = ii.CurrentSteps[ii.CurrentSteps.Length - 1].QuestName;
 
         if (RequiredQuest != QuestHandler.QuestNames.None)
         {

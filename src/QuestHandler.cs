@@ -52,11 +52,11 @@ public class QuestHandler : MonoBehaviour
 
 		// With "None" no quest in Quests usually carries that name, so CurrentQuest stays null.
 		CurrentQuest = Instance.GetCurrentQuest ((QuestNames)System.Enum.Parse (typeof(QuestNames), PlayerPrefs.GetString ("CurrentQuest")));
-		SetQuestHomeArea ();
 		// A quest saved as current but already marked finished is dropped at start-up.
 		if (HasQuest () && PlayerPrefs.GetInt ("Quest_" + CurrentQuest.QuestName.ToString () + "_Finished") == 1) {
 			QuitQuest();
 		}
+		SetQuestHomeArea ();
 
         // Always opens the first book (WildLands) on load.
         SwitchQuestBook(0);

@@ -424,6 +424,23 @@ public class MovementTests : GameTest
         Do("wait 2");
         Assert.Equal(0.3f, crate.transform.position.y, 2);
         Assert.True(Vector3.Dot(Flat(crate.transform.position - Player.transform.position), Player.transform.forward) > 2.5f);
+
+        // Dying with it and restarting in town lets it go, so it can be picked up again.
+        Do("walk Crate");
+        Do("press Player TryPickup");
+        Do("wait 1.1");
+        Do("press Player Damage -9");
+        Do("press Dialog DialogNo");
+        Do("press Dialog TappedDialogMenu");
+        Do("wait 4");
+        Assert.False(Player.Carrying);
+        Assert.Null(crate.transform.parent);
+        Assert.True(crate.GetComponent<BoxCollider>().enabled);
+        Assert.False(crateBody.isKinematic);
+        Do("walk Crate");
+        Do("press Player TryPickup");
+        Do("wait 1.1");
+        Assert.Equal(hands, crate.transform.parent);
     }
 
     [Fact]
