@@ -169,9 +169,9 @@ public class AudioManager : MonoBehaviour {
 
 	}
 
-	public void Play_Music(Music Am){
+	public void Play_Music(Music MusicType){
 		
-		if (Am == Music.None) {
+		if (MusicType == Music.None) {
 			Ambience_Music.volume = 0;
 			CombatMusic = 0;
 			enabled = false;
@@ -179,7 +179,7 @@ public class AudioManager : MonoBehaviour {
 		
 		// Casual restarts only when switching from another type, so repeated calls keep the same
 		// track playing.
-		if (Am == Music.Casual && CurretnMusicType != Music.Casual) {
+		if (MusicType == Music.Casual && CurretnMusicType != Music.Casual) {
 			Ambience_Music.volume = 0.5f;
 			Ambience_Music.clip = Music_Casual[ Random.Range(0,Music_Casual.Length)];
 			CombatMusic = 0.0f;
@@ -187,7 +187,7 @@ public class AudioManager : MonoBehaviour {
 			enabled = false;
 		}
 		
-		if (Am == Music.Combat) {
+		if (MusicType == Music.Combat) {
 
 			CombatMusic = 0.0f;
 			enabled = true;
@@ -205,6 +205,6 @@ public class AudioManager : MonoBehaviour {
 		}
 
 		// Recorded after the checks so each one above compares against the previous type.
-		CurretnMusicType = Am;
+		CurretnMusicType = MusicType;
 	}
 }

@@ -81,10 +81,10 @@ public class CameraEffects : MonoBehaviour {
 
 		TargetWaterPlane = null;
 
-		GameObject ds = GameObject.FindGameObjectWithTag("WaterPlane");
+		GameObject WaterPlane = GameObject.FindGameObjectWithTag("WaterPlane");
 
-		if (ds != null) {
-			TargetWaterPlane = ds.transform;
+		if (WaterPlane != null) {
+			TargetWaterPlane = WaterPlane.transform;
 		}
 
 	}

@@ -64,17 +64,17 @@ public class Collectable : MonoBehaviour {
 	/// </summary>
 	string FindQuestName(){
 
-		string a = string.Empty;
-		Transform GO = Tr;
+		string QuestName = string.Empty;
+		Transform Child = Tr;
 		
 		for (int i = 0; i < 5; i++) {
-			if(GO.parent != null){
+			if(Child.parent != null){
 				// A matching parent is not stepped past, so further loops re-read the same parent
 				// and the result stays the same.
-				if(GO.parent.name.IndexOf("Quest") >= 0){
-					a = GO.parent.name;
+				if(Child.parent.name.IndexOf("Quest") >= 0){
+					QuestName = Child.parent.name;
 				}else{
-					GO = GO.parent;
+					Child = Child.parent;
 				}
 			}else{
 				break;
@@ -83,7 +83,7 @@ public class Collectable : MonoBehaviour {
 			
 		}
 
-		return a;
+		return QuestName;
 	}
 
 	public void Reset(){

@@ -213,8 +213,8 @@ public class PlayerController : MonoBehaviour
                 if (hitColliders[i].CompareTag("CarryObject"))
                 {
                     var dir = Tr.TransformDirection(Vector3.forward);
-                    Vector3 dirToEnemy = hitColliders[i].transform.position - Tr.position;
-                    if (Vector3.Dot(dir, dirToEnemy) > 0.5f)
+                    Vector3 dirToObject = hitColliders[i].transform.position - Tr.position;
+                    if (Vector3.Dot(dir, dirToObject) > 0.5f)
                     {
                         Debug.Log("Pick up Object");
                         Carrying = true;
@@ -358,15 +358,15 @@ public class PlayerController : MonoBehaviour
 
         // Non-linear stick response: 0.001 * 1500^|H| is 0.001 at rest and 1.5 at full tilt, so
         // with the H/2 term a full deflection gives 2.0 sideways while small tilts stay near H/2.
-        float rootTwo = 0.001f * Mathf.Pow(1500, Mathf.Abs(H));
+        float stickCurve = 0.001f * Mathf.Pow(1500, Mathf.Abs(H));
 
         if (H > 0)
         {
-            movement = new Vector3(rootTwo + (H / 2), 0, V);
+            movement = new Vector3(stickCurve + (H / 2), 0, V);
         }
         else if (H < 0)
         {
-            movement = new Vector3(-(rootTwo + Mathf.Abs(H / 2)), 0, V);
+            movement = new Vector3(-(stickCurve + Mathf.Abs(H / 2)), 0, V);
         }
 
         // Input is turned into camera space and flattened, so "forward" on the stick always means

@@ -23,9 +23,9 @@ public class QuestEnabler : MonoBehaviour
     {
         yield return new WaitForSeconds(0.1f);
         //Get Target QuestName
-        var ii = GetComponent<Interaction>();
+        var interaction = GetComponent<Interaction>();
         // The quest offered is the quest name in the interaction's final step.
-        QuestToGive = ii.CurrentSteps[ii.CurrentSteps.Length - 1].QuestName;
+        QuestToGive = interaction.CurrentSteps[interaction.CurrentSteps.Length - 1].QuestName;
 
         var QuestIndex = QuestHandler.Instance.GetQuestIndex(QuestToGive);
         // Each quest giver waits a delay based on its quest index, 0.1 s per index, to stagger the
