@@ -49,7 +49,7 @@ public class CameraMovement : MonoBehaviour {
 	}
 
 
-	Vector3 JR = new Vector3 (15, 0, 0);
+	Vector3 JumpTilt = new Vector3 (15, 0, 0);
 
 	int LastFingerId = -1;
 
@@ -83,7 +83,7 @@ public class CameraMovement : MonoBehaviour {
 			// back once grounded or swimming.
 			if (!PlayerController.Instance.Grounded && !PlayerController.Instance.Swimming) {
 				JumpRotation.localPosition = Vector3.Lerp (JumpRotation.localPosition, new Vector3 (0, 0, 1), Time.deltaTime * 2.0f);
-				JumpRotation.localEulerAngles = new Vector3 (Mathf.LerpAngle (JumpRotation.localEulerAngles.x, JR.x, Time.deltaTime * 2), 0, 0);
+				JumpRotation.localEulerAngles = new Vector3 (Mathf.LerpAngle (JumpRotation.localEulerAngles.x, JumpTilt.x, Time.deltaTime * 2), 0, 0);
 		
 			} else {
 				

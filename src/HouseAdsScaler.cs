@@ -5,7 +5,7 @@ public class HouseAdsScaler : MonoBehaviour
 {
     Image IMG;
     Transform TR;
-    Vector3 ls;
+    Vector3 StartScale;
     bool S;
 
     // Start is called before the first frame update
@@ -13,7 +13,7 @@ public class HouseAdsScaler : MonoBehaviour
     {
         TR = transform;
         IMG = GetComponent<Image>();
-        ls = transform.localScale;
+        StartScale = transform.localScale;
     }
 
     // Update is called once per frame
@@ -21,6 +21,6 @@ public class HouseAdsScaler : MonoBehaviour
     {
         // PingPong of time/6 over 0.1 grows each axis by up to 0.1 over the saved scale and back,
         // one full cycle every 1.2 s.
-        TR.localScale = new Vector3(Mathf.PingPong(Time.time / 6, 0.1f) + ls.x, Mathf.PingPong(Time.time / 6, 0.1f) + ls.y, Mathf.PingPong(Time.time / 6, 0.1f) + ls.z);
+        TR.localScale = new Vector3(Mathf.PingPong(Time.time / 6, 0.1f) + StartScale.x, Mathf.PingPong(Time.time / 6, 0.1f) + StartScale.y, Mathf.PingPong(Time.time / 6, 0.1f) + StartScale.z);
     }
 }

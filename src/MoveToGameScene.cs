@@ -9,10 +9,10 @@ public class MoveToGameScene : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        StartCoroutine(go());
+        StartCoroutine(LoadGameScene());
 	}
 
-    private IEnumerator go()
+    private IEnumerator LoadGameScene()
     {
         // Holds the splash scene for 3 s, then fades to black before loading build index 1.
         yield return new WaitForSeconds(3);

@@ -9,7 +9,7 @@ public class UIScaler : MonoBehaviour
     #region Variables
     private Image IMG;
     private Transform TR;
-    private Vector3 ls;
+    private Vector3 StartScale;
     private bool S;
     public float Size = 0.1f;
     public float Speed = 2f;
@@ -19,8 +19,8 @@ public class UIScaler : MonoBehaviour
     private bool Pulse_5;
     private bool Pulse_Single;
     public bool Shrink;
-    private float Dis1;
-    private float Dis2;
+    private float DistanceToStart;
+    private float DistanceToSized;
     #endregion
 
     #region Functions
@@ -30,7 +30,7 @@ public class UIScaler : MonoBehaviour
         TR = transform;
         IMG = GetComponent<Image>();
         // The scale at Awake is the rest scale every pulse starts and ends at.
-        ls = transform.localScale;
+        StartScale = transform.localScale;
         Debug.Log(transform.localScale);
         // Non-endless scalers stay idle until Pulse5 or SinglePulse enables them.
         if (!Endless)
@@ -38,22 +38,22 @@ public class UIScaler : MonoBehaviour
     }
     void Update()
     {
-        // Shrink true moves toward the rest scale and false toward ls * Size; the 0.1 thresholds
-        // below flip it at each end.
+        // Shrink true moves toward the rest scale and false toward StartScale * Size; the 0.1
+        // thresholds below flip it at each end.
         if(Shrink)
         {
-            TR.localScale = Vector3.MoveTowards(TR.localScale, ls, Time.deltaTime * Speed);
+            TR.localScale = Vector3.MoveTowards(TR.localScale, StartScale, Time.deltaTime * Speed);
         }
         else
         {
-            TR.localScale = Vector3.MoveTowards(TR.localScale, ls * Size, Time.deltaTime * Speed); 
+            TR.localScale = Vector3.MoveTowards(TR.localScale, StartScale * Size, Time.deltaTime * Speed); 
         }
-        Dis1 = Vector3.Distance(TR.localScale, ls);
-        Dis2 = Vector3.Distance(TR.localScale, ls * Size);
+        DistanceToStart = Vector3.Distance(TR.localScale, StartScale);
+        DistanceToSized = Vector3.Distance(TR.localScale, StartScale * Size);
 
-        if (Dis1 < 0.1f)
+        if (DistanceToStart < 0.1f)
             Shrink = false;
-        if (Dis2 < 0.1f)
+        if (DistanceToSized < 0.1f)
             Shrink = true;
 
         if (Pulse_5)
@@ -61,10 +61,10 @@ public class UIScaler : MonoBehaviour
             tim = tim + Time.deltaTime;
 
             // Stops only after at least five seconds and only when back at rest scale.
-            if(tim > 5 && Dis1 < 0.1f)
+            if(tim > 5 && DistanceToStart < 0.1f)
             {
                 tim = 0f;
-                TR.localScale = ls;
+                TR.localScale = StartScale;
                 enabled = false;
             }
         }
@@ -72,12 +72,12 @@ public class UIScaler : MonoBehaviour
         if (Pulse_Single)
         {
             // Reaching the small end is recorded first so that the stop fires on the return trip.
-            if (Dis2 < 0.1f)
+            if (DistanceToSized < 0.1f)
                 SinglePulseBool = true;
 
-            if (SinglePulseBool && Dis1 < 0.1f)
+            if (SinglePulseBool && DistanceToStart < 0.1f)
             {
-                TR.localScale = ls;
+                TR.localScale = StartScale;
                 Pulse_Single = false;
                 SinglePulseBool = false;
                 enabled = false;
@@ -87,7 +87,7 @@ public class UIScaler : MonoBehaviour
 
     private void OnDisable()
     {
-        TR.localScale = ls;
+        TR.localScale = StartScale;
     }
 
     public void Pulse5()
@@ -96,7 +96,7 @@ public class UIScaler : MonoBehaviour
         if (TR == null)
             TR = transform;
 
-        TR.localScale = ls;
+        TR.localScale = StartScale;
         Pulse_5 = true;
         tim = 0f;
         enabled = true;
@@ -107,7 +107,7 @@ public class UIScaler : MonoBehaviour
         if (TR == null)
             TR = transform;
 
-        TR.localScale = ls;
+        TR.localScale = StartScale;
         Pulse_Single = true;
         tim = 0f;
         enabled = true;
