@@ -211,7 +211,7 @@ public class AiController : MonoBehaviour
             ParticleHandler.Instance.SpawnParticles(ParticlesOnDestroy, Tr.position);
             if (QO == null)
             {
-                PlayerController.Instance.StartCoroutine((Respawn()));
+                PlayerController.Instance.StartCoroutine(Respawn());
             }
             // The quest is checked for completion only after this object is marked Finished.
             if (QuestHandler.Instance.CurrentQuest != null && QO != null)

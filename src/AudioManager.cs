@@ -57,7 +57,7 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	void Awake(){
-		Instance = this;;
+		Instance = this;
 
 		AS = GetComponent<AudioSource>();
 

@@ -232,7 +232,7 @@ public class CameraMovement : MonoBehaviour {
 		    && DialogHandler.Instance.CurrentInteraction.InteractionActive 
 		        && DialogHandler.Instance.DialogMenuActive && DialogHandler.Instance.CurrentInteraction.CameraView != null) {
 						
-			Tr.position = Vector3.Lerp (Tr.position, new Vector3 (DialogHandler.Instance.CurrentInteraction.CameraView.position.x, DialogHandler.Instance.CurrentInteraction.CameraView.position.y, DialogHandler.Instance.CurrentInteraction.CameraView.position.z), FollowSpeed * Time.deltaTime);
+			Tr.position = Vector3.Lerp (Tr.position, DialogHandler.Instance.CurrentInteraction.CameraView.position, FollowSpeed * Time.deltaTime);
 			Tr.eulerAngles = new Vector3(Mathf.LerpAngle(Tr.eulerAngles.x,DialogHandler.Instance.CurrentInteraction.CameraView.eulerAngles.x,  Time.deltaTime * 1), 
 			                             Mathf.LerpAngle(Tr.eulerAngles.y,DialogHandler.Instance.CurrentInteraction.CameraView.eulerAngles.y,  Time.deltaTime * 1), 
 			                             Mathf.LerpAngle(Tr.eulerAngles.z,DialogHandler.Instance.CurrentInteraction.CameraView.eulerAngles.z,  Time.deltaTime * 1));
@@ -274,11 +274,9 @@ public class CameraMovement : MonoBehaviour {
 			
 					if (Input.touches [i].position.y > Screen.height / 2.5f) {
 
-						X = 0;
 						X = Input.touches [i].deltaPosition.x * (OrbitSpeed*1) * Time.deltaTime;
 						Tr.RotateAround (Target.position, Tr.up, X);
 
-						Y = 0;
 						Y = -Input.touches [i].deltaPosition.y * (OrbitSpeed*1) * Time.deltaTime;
 						Tr.RotateAround (Target.position, Tr.right, Y);
 

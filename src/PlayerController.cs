@@ -516,13 +516,13 @@ public class PlayerController : MonoBehaviour
                     Rb.velocity = Vector3.zero;
                     // Swim depth after entering depends on fall speed: oldV -3 sinks 1 unit,
                     // anything faster than 6 is clamped to 2 units below the entry point.
-                    if (Mathf.Abs((oldV / 3)) > 2)
+                    if (Mathf.Abs(oldV / 3) > 2)
                     {
                         SwimmingHeight = Rb.position.y - 2;
                     }
                     else
                     {
-                        SwimmingHeight = Rb.position.y - Mathf.Abs((oldV / 3));
+                        SwimmingHeight = Rb.position.y - Mathf.Abs(oldV / 3);
                     }
                     if (!UIHandler.Instance.UI_SwimmingControls.activeSelf)
                     {
@@ -661,7 +661,7 @@ public class PlayerController : MonoBehaviour
                     if (Hit.transform.CompareTag("Interactable"))
                     {
                         Interaction I = Hit.transform.GetComponent<Interaction>();
-                        if ((I == DialogHandler.Instance.CurrentInteraction))
+                        if (I == DialogHandler.Instance.CurrentInteraction)
                         {
                             DialogHandler.Instance.CurrentInteraction.StartInteraction();
                         }

@@ -16,9 +16,7 @@ public class Tutorial_BigBird : MonoBehaviour {
         {
             if (PlayerPrefs.GetInt("Tutorial_OldMan") == 1)
             {
-                Color col = this.GetComponent<EnterTrigger>().InfoObject.GetComponent<MeshRenderer>().material.color;
-                col = Color.gray;
-                this.GetComponent<EnterTrigger>().InfoObject.GetComponent<MeshRenderer>().material.color = col;
+                this.GetComponent<EnterTrigger>().InfoObject.GetComponent<MeshRenderer>().material.color = Color.gray;
                 enabled = false;
             }
         }
