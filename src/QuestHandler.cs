@@ -58,8 +58,8 @@ public class QuestHandler : MonoBehaviour
 		}
 		SetQuestHomeArea ();
 
-        // Always opens the first book (WildLands) on load.
-        SwitchQuestBook(0);
+        // Always opens the first book on load.
+        SwitchQuestBook((int)QuestBooks.WildLands);
 	}
 
     public enum QuestBooks
@@ -81,19 +81,19 @@ public class QuestHandler : MonoBehaviour
         QuestBook_SkyLands.SetActive(false);
         QuestBook_DarkWoods.SetActive(false);
 
-        if(qb == 0)
+        if(qb == (int)QuestBooks.WildLands)
         {
             QuestBook_WildLands.SetActive(true);
         }
-        if (qb == 1)
+        if (qb == (int)QuestBooks.Mountains)
         {
             QuestBook_Mountains.SetActive(true);
         }
-        if (qb == 2)
+        if (qb == (int)QuestBooks.SkyLand)
         {
             QuestBook_SkyLands.SetActive(true);
         }
-        if (qb == 3)
+        if (qb == (int)QuestBooks.DarkWoods)
         {
             QuestBook_DarkWoods.SetActive(true);
         }
